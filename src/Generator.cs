@@ -5,7 +5,7 @@ using EZCameraShake;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using CargarGuardar2dot0;
+using static CargarGuardar2dot0;
 using SA.Android.App;
 using SA.Android.Content;
 

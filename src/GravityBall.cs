@@ -3,10 +3,9 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using EZCameraShake;
-using CargarGuardar2dot0;
+using static CargarGuardar2dot0;
 using UnityEngine.Analytics;
 using SA.CrossPlatform;
-using SA.CrossPlatform.Share;
 
 [RequireComponent(typeof(Rigidbody2D))]
 public class GravityBall : MonoBehaviour

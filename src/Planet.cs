@@ -1,11 +1,9 @@
 using UnityEngine;
 using static CargarGuardar2dot0;
 using SA.Foundation;
-using static Scoring;
 using static audioManager;
 using UnityEngine.UI;
 using static GravityBall;
-using static LayoutSettings;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using GoogleMobileAds.Api;
 using SA.Foundation.Templates;
-using AdSizeReplica = GoogleMobileAds.Api.AdSize;
 
 namespace SA.CrossPlatform.Advertisement
 {
