@@ -437,6 +437,10 @@ public class Generator : MonoBehaviour
         cargarguardar.UnlockAchievement("YOUR_ACHIEVEMENT_SECOND_CHANCE_ID");
 
         yield return 0;
+
+        // The game goes on once the ball orbits again.
+        while (!GravityBall.orbitating) yield return null;
+        cargarguardar.gameOver = false;
     }
 
     public void RestartInfinite()
