@@ -166,9 +166,9 @@ public class GravityBall : MonoBehaviour
 
 		if (!rotateUI && !orbitating)
 		{
-			// In levels mode a ball that has almost stopped outside an orbit ends the level. The
-			// threshold is about 0.21 units per second.
-			if (playerRb.velocity.magnitude <= new Vector2(0.15f, 0.15f).magnitude && cargarguardar.currentGameMode == gameModes.levels)
+			// In levels and one-live modes a ball that has almost stopped outside an orbit ends the
+			// level. The threshold is about 0.21 units per second.
+			if (playerRb.velocity.magnitude <= new Vector2(0.15f, 0.15f).magnitude && (cargarguardar.currentGameMode == gameModes.levels || cargarguardar.currentGameMode == gameModes.onelive))
 			{                
 				gameOver();
 			}
@@ -267,7 +267,10 @@ public class GravityBall : MonoBehaviour
                     audioManager.audiomanager.soundAudio("win");
                     audioManager.audiomanager.StopMusic();
 					smokeCollision.SetActive(false);
-					LevelsManager.levelmanager.NextLevel(false);
+					if (cargarguardar.currentGameMode == gameModes.onelive)
+						OneliveManager.oneliveManager.NextLevel();
+					else
+						LevelsManager.levelmanager.NextLevel(false);
                     collision.gameObject.GetComponent<Animator>().SetTrigger("win");
 				}
             }
@@ -462,6 +465,11 @@ public class GravityBall : MonoBehaviour
 		else if (cargarguardar.currentGameMode == gameModes.levels)
 		{
 			LevelsManager.levelmanager.EndLevel();
+		}
+		//One live mode
+		else if (cargarguardar.currentGameMode == gameModes.onelive)
+		{
+			OneliveManager.oneliveManager.EndOneLive();
 		}
 	}
 }

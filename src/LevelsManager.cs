@@ -236,7 +236,7 @@ public class LevelsManager : MonoBehaviour {
 				if (levelBeat >= 30) {
 					CargarGuardar2dot0.cargarguardar.UnlockAchievement ("ACHIEVEMENT_ID_LEVEL_30");
 					if (levelBeat >= 40) {
-						CargarGuardar2dot0.cargarguardar.UnlockAchievement ("ACHIEVEMENT_ID_LEVEL_30");
+						CargarGuardar2dot0.cargarguardar.UnlockAchievement ("ACHIEVEMENT_ID_LEVEL_40");
 						if (levelBeat >= 50) {
 							CargarGuardar2dot0.cargarguardar.UnlockAchievement ("ACHIEVEMENT_ID_LEVEL_50");
 						}

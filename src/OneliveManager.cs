@@ -18,11 +18,24 @@ public class OneliveManager : MonoBehaviour {
 
 	void Awake(){
 		oneliveManager = this;
-	
+		CargarGuardar2dot0.cargarguardar.gameOver = false;
+		InstantiateLevel (levelPlaying);
 	}
 
 	public void EndOneLive(){
-		
+		if (!CargarGuardar2dot0.cargarguardar.gameOver) {
+			CargarGuardar2dot0.cargarguardar.gameOver = true;
+			audioManager.audiomanager.soundAudio ("gameover");
+			GameObject.FindWithTag ("player").GetComponent<Animator>().SetTrigger ("gameover");
+			HideLevelsAd ();
+		}
+	}
+
+	public void NextLevel(){
+		Destroy(GameObject.Find(levelsPrefab[levelPlaying - 1].name + "(Clone)"));
+		levelPlaying++;
+		InstantiateLevel (levelPlaying);
+		audioManager.audiomanager.StartMusic (false);
 	}
 
 	private void InstantiateLevel(int num){
@@ -76,8 +89,8 @@ public class OneliveManager : MonoBehaviour {
 
 
 	private void ShowLevelsAd(){
-		CargarGuardar2dot0.cargarguardar.levelsBanner.Banner.Show(()=> {return;});
 		if (!CargarGuardar2dot0.cargarguardar.noAds) {
+			CargarGuardar2dot0.cargarguardar.levelsBanner.Banner.Show(()=> {return;});
 			Debug.Log("Show Ad");
 
 
