@@ -79,7 +79,7 @@ public static class Host
     {
         var save = CargarGuardar2dot0.cargarguardar;
         Engine.Print($"scene {Engine.ActiveScene} | mode {save.currentGameMode} | score {save.InfiniteScore} | best {save.BestInfiniteScore}"
-            + $" | levels won {string.Join(",", save.LevelsWon)} | game over {save.gameOver}");
+            + $" | levels won {string.Join(",", save.LevelsWon)} | game over {save.gameOver} | music {(audioManager.audiomanager.audioSource_MUSIC.isPlaying ? "on" : "off")}");
         var ball = Object.FindObjectOfType<GravityBall>();
         if (ball)
         {

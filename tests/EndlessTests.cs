@@ -90,12 +90,15 @@ public class EndlessTests
         Assert.False(File.Exists(SavePath));
     }
 
-    [Fact]
-    public void A_dead_wall_ends_the_game()
+    [Theory]
+    [InlineData("deadWall")]
+    [InlineData("blade")]
+    public void A_dead_wall_or_a_blade_ends_the_game(string prefab)
     {
         StartEndless();
         var center = Nearest("orbitable", Ball.transform.position).transform.position;
-        Object.Instantiate(Generator.deadWall, center + new Vector3(0, 3), Quaternion.identity).SetActive(true);
+        var hazard = Object.Instantiate((GameObject)typeof(Generator).GetField(prefab).GetValue(Generator), center + new Vector3(0, 3), Quaternion.identity);
+        hazard.GetComponent<Planet>().touchedByPlayer = true;
         JumpTo(center + new Vector3(0, 3));
         Do("wait 0.5");
         Assert.True(Game.gameOver);

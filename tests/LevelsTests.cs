@@ -10,6 +10,13 @@ public class LevelsTests
     static Vector3 Win => GameObject.FindWithTag("win").transform.position;
     static Vector3 Below => Ball.transform.position + new Vector3(0, -10);
 
+    static void WinLevel()
+    {
+        Do("wait 0.3");
+        JumpTo(Win);
+        Do("wait 2");
+    }
+
     static void StartLevels(string won, bool noAds = false) =>
         Start("levels", $"{{\"LevelsWonSave\":[{won}],\"noAds\":{noAds.ToString().ToLower()},\"conectarGPG\":true}}");
 
@@ -19,9 +26,7 @@ public class LevelsTests
         StartLevels("0,1");
         Assert.True(Open("level2(Clone)"));
         Assert.True(Printed("[ads] banner shown"));
-        Do("wait 0.3");
-        JumpTo(Win);
-        Do("wait 2");
+        WinLevel();
         Assert.True(Open("nextLevelPanel"));
         Assert.False(Open("level2(Clone)"));
         Assert.Contains("\"LevelsWonSave\":[0,1,2]", Saved);
@@ -122,9 +127,7 @@ public class LevelsTests
     {
         Start("onelive", Played);
         Assert.True(Open("level1(Clone)"));
-        Do("wait 0.3");
-        JumpTo(Win);
-        Do("wait 1");
+        WinLevel();
         Assert.True(Open("level2(Clone)"));
         Assert.False(Open("level1(Clone)"));
         JumpTo(Below);
@@ -142,12 +145,7 @@ public class LevelsTests
     public void One_live_finishes_after_its_last_level()
     {
         Start("onelive", Played);
-        for (int level = 1; level <= 3; level++)
-        {
-            Do("wait 0.3");
-            JumpTo(Win);
-            Do("wait 2");
-        }
+        for (int level = 1; level <= 3; level++) WinLevel();
         Assert.True(Printed("[analytics] One Live Finished"));
         Assert.False(Game.gameOver);
     }

@@ -31,7 +31,7 @@ namespace SA.Android.Content
 
 namespace SA.Android.App
 {
-    public enum AN_DialogTheme { Default, Light, AlertDialog }
+    public enum AN_DialogTheme { Light, AlertDialog }
 
     public class AN_ActivityResult : SA_Result { }
 

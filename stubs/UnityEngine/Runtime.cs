@@ -14,8 +14,8 @@ namespace UnityEngine
         public static float smoothDeltaTime => Engine.FrameTime;
     }
 
-    public enum KeyCode { None, Space, Escape, DownArrow, LeftShift }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Space, Escape, DownArrow, LeftShift }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {
