@@ -44,7 +44,10 @@ public static class Host
                 case "show": Show(); return;
                 default: Engine.Print("unknown command: " + line); return;
             }
+            // A scene loaded in this frame gets its first frame too, as the screen shows it.
+            int loads = Engine.SceneLoads;
             Engine.Frame();
+            if (Engine.SceneLoads != loads) Engine.Frame();
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
         {

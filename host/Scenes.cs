@@ -46,10 +46,9 @@ static class Scenes
             p.OnComplete.AddListener(ball.gameOver);
         });
         var walls = Enumerable.Range(-6, 20).Select(y => (left: Wall(-3.5f, y), right: Wall(3.5f, y))).ToList();
-        // The generator rises ahead of the ball, spawning at its height; the destructor follows far below.
+        // The generator rises ahead of the ball, spawning at its height.
         var spawner = Obj("Generator", 0, 20);
         var body = spawner.Add<Rigidbody2D>();
-        Obj("destructor", 0, -40, spawner, "destructor").Add<BoxCollider2D>(c => (c.size, c.isTrigger) = (new Vector2(20, 1), true));
         var generator = spawner.Add<Generator>(g =>
         {
             (g.wallLeft, g.wallRight, g.gameObjTr, g.gameObjRb) = (walls[0].left.transform, walls[0].right.transform, spawner.transform, body);
@@ -67,6 +66,10 @@ static class Scenes
         var rig = Obj("cameraRig", 0, 3);
         rig.Add<CameraMovement>(c => (c.pursued, c.gameObjTr) = (ball.transform, rig.transform));
         Camera(rig);
+        // Below the view, the destructor recycles what the camera has left behind.
+        var destructor = Obj("destructor", 0, -12, rig, "destructor");
+        destructor.Add<Rigidbody2D>();
+        destructor.Add<BoxCollider2D>(c => (c.size, c.isTrigger) = (new Vector2(20, 1), true));
     }
 
     static void Tutorial()

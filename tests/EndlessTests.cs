@@ -49,8 +49,9 @@ public class EndlessTests
     {
         StartEndless();
         Game.InfiniteScore = 60;
+        var first = Nearest("orbitable", Ball.transform.position);
+        JumpTo(NextPlanet().transform.position);
         Do("wait 2");
-        var low = Nearest("orbitable", new Vector3(0, 13));
         var rows = GameObject.FindGameObjectsWithTag("wall").Concat(GameObject.FindGameObjectsWithTag("deadwall")).Select(w => w.transform.position);
         Assert.Contains(rows, w => w.x == 3.5f && w.y > 30);
         Assert.NotEmpty(GameObject.FindGameObjectsWithTag("deadwall"));
@@ -59,9 +60,8 @@ public class EndlessTests
         var x = moving.position.x;
         Do("wait 0.5");
         Assert.NotEqual(x, moving.position.x);
-        Do("wait 4");
-        Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("orbitable"), p => p.transform.position.y < Generator.transform.position.y - 40);
-        Assert.True(!low.activeSelf || low.transform.position.y > 13);
+        Assert.False(first.activeSelf);
+        Assert.DoesNotContain(rows, w => w.y < GameObject.Find("destructor").transform.position.y);
     }
 
     [Fact]

@@ -27,6 +27,7 @@ namespace UnityEngine
         public static readonly List<string> Lines = new List<string>();
         public static string ActiveScene { get; private set; }
         public static bool Quit { get; internal set; }
+        public static int SceneLoads { get; private set; }
 
         internal class Routine { public MonoBehaviour owner; public IEnumerator body; public float until; public int frame; }
 
@@ -71,6 +72,7 @@ namespace UnityEngine
         public static void Open(string scene)
         {
             ActiveScene = scene;
+            SceneLoads++;
             hold++;
             Scenes[scene]();
             hold--;

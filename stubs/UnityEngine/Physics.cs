@@ -73,13 +73,16 @@ namespace UnityEngine
                 rb.velocity *= 1 / (1 + rb.drag * Time.deltaTime);
             }
             var all = Colliders();
+            var body = all.Select(c => c.body).ToList();
+            // Only pairs with a moving side, or of 3D colliders, are checked: each from its first mover.
+            bool Mover(int k) => body[k] != null || all[k].is3D;
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
-                for (int j = i + 1; j < all.Count; j++)
+                for (int j = 0; j < all.Count && Mover(i); j++)
                 {
-                    Collider2D a = all[i], b = all[j];
-                    var body = a.body ?? b.body;
-                    if (a.is3D != b.is3D || (!a.is3D && (body == null || a.body == b.body)) || !Overlap(a, b, out var normal, out var depth)) continue;
+                    if (j == i || (j < i && Mover(j))) continue;
+                    var (a, b) = i < j ? (all[i], all[j]) : (all[j], all[i]);
+                    if (a.is3D != b.is3D || (!a.is3D && body[i] == body[j]) || !Overlap(a, b, out var normal, out var depth)) continue;
                     now.Add((a, b));
                     bool trigger = a.isTrigger || b.isTrigger, first = contacts.Add((a, b));
                     if (!trigger) Bounce(a, b, normal, depth);
