@@ -126,7 +126,7 @@ namespace UnityEngine
                 }
         }
 
-        static IEnumerable<Component> Alive() => objects.SelectMany(g => g.components).Where(c => c.on);
+        internal static IEnumerable<Component> Alive() => objects.SelectMany(g => g.components).Where(c => c.on);
 
         static void Send(string message)
         {

@@ -30,7 +30,7 @@ namespace UnityEngine
             if (o) Engine.doomed.Add((GameObject)o);
         }
         public static void DontDestroyOnLoad(Object o) => ((GameObject)o).kept = true;
-        public static T[] FindObjectsOfType<T>() => Engine.Live().SelectMany(g => g.components).OfType<T>().ToArray();
+        public static T[] FindObjectsOfType<T>() => Engine.Alive().OfType<T>().ToArray();
         public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
     }
 

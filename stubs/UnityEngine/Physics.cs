@@ -63,11 +63,11 @@ namespace UnityEngine
         internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
         static List<Collider2D> Colliders() =>
-            Engine.objects.SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.on && c.enabled).ToList();
+            Engine.Alive().OfType<Collider2D>().Where(c => c.enabled).ToList();
 
         internal static void Step()
         {
-            foreach (var rb in Engine.objects.SelectMany(g => g.components).OfType<Rigidbody2D>().Where(r => r.on).ToList())
+            foreach (var rb in Engine.Alive().OfType<Rigidbody2D>().ToList())
             {
                 rb.transform.position += (Vector3)(rb.velocity * Time.deltaTime);
                 rb.velocity *= 1 / (1 + rb.drag * Time.deltaTime);
