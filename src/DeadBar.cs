@@ -11,7 +11,7 @@ public class DeadBar : MonoBehaviour
     /// refills while it orbits.
     /// </summary>
     [HideInInspector]public float actualValue;
-    float startTime;
+    float startTime, startValue;
 
     //Variables publicas
     public Animator ScoreHolder;
@@ -34,6 +34,7 @@ public class DeadBar : MonoBehaviour
         actualValue = maxValue;
         tr.time = actualValue;
         startTime = Time.time;
+        startValue = actualValue;
     }
     #endregion
 
@@ -47,7 +48,7 @@ public class DeadBar : MonoBehaviour
             {
                 // SmoothStep clamps t to 0..1. With reductionVelocity 1, t is elapsed*2, so after
                 // 0.25 s the bar is half drained and after 0.5 s it is empty.
-                actualValue = Mathf.SmoothStep(maxValue, minValue, (Time.time - startTime) * 2 / reductionVelocity);
+                actualValue = Mathf.SmoothStep(startValue, minValue, (Time.time - startTime) * 2 / reductionVelocity);
             }
 
             // The gameOver check keeps this from running again once the game is over.
@@ -75,14 +76,15 @@ public class DeadBar : MonoBehaviour
         }
         else
         {
-            // Holding startTime at now means the drain always restarts its curve from maxValue,
-            // whatever the refilled value.
+            // Holding startTime and startValue at now means the drain starts its curve from the
+            // refilled value.
             startTime = Time.time;
             if (actualValue < maxValue)
             {
                 // Refills augmentVelocity per second. The last step may pass maxValue slightly.
                 actualValue += augmentVelocity * Time.smoothDeltaTime;
             }
+            startValue = actualValue;
         }
 
         tr.time = actualValue;
@@ -93,6 +95,7 @@ public class DeadBar : MonoBehaviour
         actualValue = maxValue;
         tr.time = actualValue;
         startTime = Time.time;
+        startValue = actualValue;
         // Also clears the shared gameOver flag, so scoring and camera follow resume.
         CargarGuardar2dot0.cargarguardar.gameOver = false;
     }

@@ -374,7 +374,6 @@ public class Generator : MonoBehaviour
         // logic measures distances from it.
         playerDeadPosition = playerTr.position;
         cargarguardar.gameOver = true;
-        StartCoroutine("EnableEndPanel");
 
         playerAnim.SetTrigger("gameover");
         ProgressBarAnim.SetTrigger("gameover");
@@ -386,6 +385,7 @@ public class Generator : MonoBehaviour
             cargarguardar.BestInfiniteScore = cargarguardar.InfiniteScore;
             cargarguardar.Guardar();
         }
+        StartCoroutine("EnableEndPanel");
 
         UploadToGameServices();
 
@@ -482,7 +482,6 @@ public class Generator : MonoBehaviour
     {
         audioManager.audiomanager.soundAudio("button");
         Application.OpenURL("market://details?id=com.belsalix.orbitaljump");
-        Analytics.CustomEvent("Rate", new Dictionary<string, object>{});
         Analytics.CustomEvent("Rate", new Dictionary<string, object>{});
     }
 

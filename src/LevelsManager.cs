@@ -203,7 +203,6 @@ public class LevelsManager : MonoBehaviour {
 		audioManager.audiomanager.soundAudio ("button");
 		Application.OpenURL ("market://details?id=com.belsalix.orbitaljump");
 		Analytics.CustomEvent ("Rate", new Dictionary<string, object> () { });
-		Analytics.CustomEvent ("Rate", new Dictionary<string, object> () { });
 
 	}
 

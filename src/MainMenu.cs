@@ -178,15 +178,15 @@ public class MainMenu : MonoBehaviour {
 		audioManager.audiomanager.SetMuteIcons ();
 
 		// Silent sign-in runs only for players who connected before. A first connection has to
-		// come from ConectarGPG being called directly.
+		// come from ConectarGPG being called directly, which asks the player.
 		if (CargarGuardar2dot0.cargarguardar.conectarGPG) {
-			ConectarGPG ();
+			ConectarGPG (true);
 		}
 
 	}
 
 	#region GPG Connect
-	public void ConectarGPG(){
+	public void ConectarGPG(bool silent = false){
 		AN_GoogleSignInOptions.Builder gsob = new AN_GoogleSignInOptions.Builder(AN_GoogleSignInOptions.DEFAULT_GAMES_SIGN_IN);
 		gsob.RequestId();
 		gsob.RequestEmail();
@@ -194,7 +194,9 @@ public class MainMenu : MonoBehaviour {
 		AN_GoogleSignInClient client = AN_GoogleSignIn.GetClient(gsob.Build());
 
 		AN_Logger.Log("SignInNoSilent Start ");
-		client.SilentSignIn(delegate(AN_GoogleSignInResult signInResult) {
+		System.Action<System.Action<AN_GoogleSignInResult>> signIn = client.SignIn;
+		if (silent) signIn = client.SilentSignIn;
+		signIn(delegate(AN_GoogleSignInResult signInResult) {
 			AN_Logger.Log("Sign In StatusCode: " + signInResult.StatusCode);
 			if(signInResult.IsSucceeded) {
 				AN_Logger.Log("SignIn Succeeded");

@@ -77,7 +77,6 @@ public class OneliveManager : MonoBehaviour {
 		audioManager.audiomanager.soundAudio ("button");
 		Application.OpenURL ("market://details?id=com.belsalix.orbitaljump");
 		Analytics.CustomEvent ("Rate", new Dictionary<string, object> () { });
-		Analytics.CustomEvent ("Rate", new Dictionary<string, object> () { });
 
 	}
 

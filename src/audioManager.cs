@@ -75,7 +75,7 @@ public class audioManager : MonoBehaviour
                 break;
             case "ballCol":
                 audioSource.pitch = Random.Range(0.5f, 1.2f);
-                audioSource.clip = ballCol;
+                audioSource.PlayOneShot(ballCol, 1);
                 break;
             case "point":
                 audioSource.pitch = Random.Range(0.8f, 1.2f);

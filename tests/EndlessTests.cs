@@ -73,6 +73,7 @@ public class EndlessTests
         Assert.True(Game.gameOver);
         Assert.True(Open("endPanel"));
         Assert.Equal("20", GameObject.Find("nowText").GetComponent<Text>().text);
+        Assert.Equal("20", GameObject.Find("bestText").GetComponent<Text>().text);
         Assert.Contains("\"BestInfiniteScoreSave\":20", Saved);
         Assert.Contains(("YOUR_LEADERBOARD_INFINITE_ID", 20L), UM_GameService.LeaderboardsClient.Sent);
         Assert.Equal(new[] { "YOUR_ACHIEVEMENT_MASS_POWER_ID", "YOUR_ACHIEVEMENT_COSMIC_MASTER_ID" }, UM_GameService.AchievementsClient.Unlocked);
@@ -163,6 +164,7 @@ public class EndlessTests
         JumpTo(Ball.transform.position + new Vector3(10, 0));
         for (int i = 0; i < 60 && !Open("smokeColision(Clone)"); i++) Engine.Frame();
         Assert.True(Open("smokeColision(Clone)"));
+        Assert.True(Printed("[sound] ballCol"));
         Assert.NotEqual(Vector3.zero, camera.localPosition);
     }
 }

@@ -22,7 +22,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void A_canceled_sign_in_turns_auto_sign_in_off_and_saves_it_and_a_success_turns_it_on()
+    public void The_connect_button_asks_the_player_a_cancel_turns_auto_sign_in_off_and_a_success_turns_it_on()
     {
         Start("menu");
         AN_GoogleSignInClient.Answer = "CANCELED";
@@ -32,6 +32,9 @@ public class MenuTests
         AN_GoogleSignInClient.Answer = null;
         Do("click MainMenu.ConectarGPG");
         Assert.Contains("\"conectarGPG\":true", Saved);
+        Do("click MainMenu.StartTutorial", "click GravityBall.loadScene menu");
+        Assert.True(Printed("[sign-in] silent, asking for id, email, profile: signed in"));
+        Assert.Equal(1, Count("[dialog]"));
     }
 
     [Fact]

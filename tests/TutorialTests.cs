@@ -30,6 +30,12 @@ public class TutorialTests
         var bar = Object.FindObjectOfType<DeadBar>();
         Do("tap", "wait 0.5");
         Assert.InRange(bar.actualValue, 0.01f, 0.99f);
+        var drained = bar.actualValue;
+        GravityBall.orbitating = true; // one frame in an orbit: the drain goes on from the bar's value
+        Engine.Frame();
+        GravityBall.orbitating = false;
+        Engine.Frame();
+        Assert.InRange(bar.actualValue, drained - 0.1f, drained + 0.05f);
         Do("wait 1");
         Assert.True(Open("deadTutorial"));
         Assert.False(Open("tapTutorial"));

@@ -29,5 +29,12 @@ namespace GoogleMobileAds.Api
             UnityEngine.Engine.Print("[ads] interstitial " + adUnitId + " shown");
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Releases the ad: its handlers are let go.</summary>
+        public void Destroy()
+        {
+            OnAdLoaded = OnAdClosed = null;
+            OnAdFailedToLoad = null;
+        }
     }
 }

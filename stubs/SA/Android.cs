@@ -1,6 +1,6 @@
 // Stand-in for Stans Assets' Android Native plugin (SA.Android.*): the share sheet, other screens,
 // dialogs and the log print what the device would show. Google sign-in answers as a device with no
-// Google account does, unless a test sets another answer.
+// Google account does, unless a test answers the prompt; a silent sign-in succeeds once one has.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,13 +101,19 @@ namespace SA.Android.GMS.Auth
         readonly AN_GoogleSignInOptions options;
         internal AN_GoogleSignInClient(AN_GoogleSignInOptions options) { this.options = options; }
         public const string NoAccount = "SIGN_IN_REQUIRED";
-        /// <summary>The error the next silent sign-in answers with; null answers success. Tests set it.</summary>
+        /// <summary>The error the next sign-in prompt answers with; null answers success. Tests set it.</summary>
         public static string Answer = NoAccount;
+        /// <summary>Set by a successful sign-in: only then does a silent one succeed.</summary>
+        public static bool SignedIn;
 
-        public void SilentSignIn(Action<AN_GoogleSignInResult> callback)
+        public void SilentSignIn(Action<AN_GoogleSignInResult> callback) => Reply("silent", SignedIn ? null : NoAccount, callback);
+        public void SignIn(Action<AN_GoogleSignInResult> callback) => Reply("prompt", Answer, callback);
+
+        void Reply(string how, string error, Action<AN_GoogleSignInResult> callback)
         {
-            Engine.Print($"[sign-in] silent, asking for {string.Join(", ", options.requests)}: {Answer ?? "signed in"}");
-            callback(new AN_GoogleSignInResult(Answer == null ? null : new SA_Error(Answer == NoAccount ? 4 : 16, Answer)));
+            SignedIn |= error == null;
+            Engine.Print($"[sign-in] {how}, asking for {string.Join(", ", options.requests)}: {error ?? "signed in"}");
+            callback(new AN_GoogleSignInResult(error == null ? null : new SA_Error(error == NoAccount ? 4 : 16, error)));
         }
     }
 

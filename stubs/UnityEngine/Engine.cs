@@ -65,6 +65,7 @@ namespace UnityEngine
             UnityEngine.Advertisements.Advertisement.Reset();
             UnityEngine.Purchasing.UnityPurchasing.Paid.Clear();
             SA.Android.GMS.Auth.AN_GoogleSignInClient.Answer = SA.Android.GMS.Auth.AN_GoogleSignInClient.NoAccount;
+            SA.Android.GMS.Auth.AN_GoogleSignInClient.SignedIn = false;
             SA.CrossPlatform.GameServices.UM_GameService.Reset();
         }
 

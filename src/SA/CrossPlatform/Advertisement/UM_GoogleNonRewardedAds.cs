@@ -20,7 +20,8 @@ namespace SA.CrossPlatform.Advertisement
         {
             // Only the latest callback is kept.
             m_loadCallback = callback;
-            // Each Load builds a new ad and handlers, replacing the previous instance.
+            // Each Load builds a new ad and handlers, destroying the previous instance.
+            m_interstitial?.Destroy();
             m_interstitial = new InterstitialAd(id);
             m_interstitial.OnAdLoaded += HandleAdLoaded;
             m_interstitial.OnAdFailedToLoad += HandleAdFailedToLoad;
