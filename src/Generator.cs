@@ -343,7 +343,7 @@ public class Generator : MonoBehaviour
     /// a stationary, touched planet for the continue move. It expects at least one such object to
     /// exist.
     /// </summary>
-    private GameObject FindClosestEnemy()
+    private GameObject FindClosestOrbitable()
     {
         GameObject[] gos;
         gos = GameObject.FindGameObjectsWithTag("orbitable");
@@ -418,7 +418,7 @@ public class Generator : MonoBehaviour
 
         ProgressBarAnim.SetTrigger("continue");
         
-        GameObject closestOrbitable = FindClosestEnemy();
+        GameObject closestOrbitable = FindClosestOrbitable();
 
         StartCoroutine(GoToClosestOrbitable(closestOrbitable.transform));
     }
