@@ -23,8 +23,8 @@ public class Planet : MonoBehaviour
     Vector3 left;
     bool goRight;
     float avoidColl;
-    SpriteRenderer otherSr;
-    Animator otherAnim;
+    SpriteRenderer wallSr;
+    Animator wallAnim;
     public enum dir { vertical, horizontal };
     public enum startDirection { random, right, left };
     void OnEnable()
@@ -32,10 +32,10 @@ public class Planet : MonoBehaviour
         if (movingPlanet || blade) {
             // The ray starts at the scaled collider radius plus 0.1, just outside the planet's own
             // collider, so it does not hit the planet itself.
-            Vector3 awayCFromPlanet = new Vector3((gameObject.GetComponent<CircleCollider2D>().radius * transform.localScale.x) + 0.1f, 0, 0);
+            Vector3 awayFromPlanet = new Vector3((gameObject.GetComponent<CircleCollider2D>().radius * transform.localScale.x) + 0.1f, 0, 0);
 
-                RaycastHit2D hRight = Physics2D.Raycast(transform.position + awayCFromPlanet, transform.right);
-                RaycastHit2D hLeft = Physics2D.Raycast(transform.position - awayCFromPlanet, transform.right * -1);
+                RaycastHit2D hRight = Physics2D.Raycast(transform.position + awayFromPlanet, transform.right);
+                RaycastHit2D hLeft = Physics2D.Raycast(transform.position - awayFromPlanet, transform.right * -1);
 
             if (hLeft.collider != null && (hLeft.collider.gameObject.CompareTag("wall") || hLeft.collider.gameObject.CompareTag("deadwall")))
             {
@@ -129,13 +129,13 @@ public class Planet : MonoBehaviour
         }
         else if (gameObject.CompareTag("orbitable") && collision.CompareTag("player"))
         {
-            CircleCollider2D balldsColl = collision.gameObject.GetComponent<CircleCollider2D>();
-            if (balldsColl.isTrigger)
+            CircleCollider2D ballColl = collision.gameObject.GetComponent<CircleCollider2D>();
+            if (ballColl.isTrigger)
             {
 
                 // After the first touch the ball becomes solid. OnCollisionEnter2D, used for the
                 // wall flash, fires only between non-trigger colliders.
-                balldsColl.isTrigger = false;
+                ballColl.isTrigger = false;
             }
                     // touchedByPlayer makes sure a planet scores at most once.
                     if (!touchedByPlayer && (cargarguardar.currentGameMode == gameModes.endless|| cargarguardar.currentGameMode == gameModes.tutorial))
@@ -152,9 +152,9 @@ public class Planet : MonoBehaviour
         else if (gameObject.CompareTag("wall") && collision.CompareTag("destructor"))
         {
             gameObject.SetActive(false);
-            // otherSr is set only after a first player hit, so the child sprite is read directly
+            // wallSr is set only after a first player hit, so the child sprite is read directly
             // otherwise. The colour is reset to white before reuse.
-            if (otherSr == null) gameObject.transform.GetChild(0).GetComponent<SpriteRenderer>().color = Color.white; else otherSr.color = Color.white;
+            if (wallSr == null) gameObject.transform.GetChild(0).GetComponent<SpriteRenderer>().color = Color.white; else wallSr.color = Color.white;
         }
         else if (gameObject.CompareTag("deadwall") && collision.CompareTag("destructor"))
         {
@@ -169,10 +169,10 @@ public class Planet : MonoBehaviour
         {
             audiomanager.soundAudio("ballCol");
             // These are cached on the first hit and expect the sprite on child 0.
-            if (otherAnim == null) { otherAnim = gameObject.GetComponent<Animator>(); otherSr = gameObject.transform.GetChild(0).GetComponent<SpriteRenderer>(); }
+            if (wallAnim == null) { wallAnim = gameObject.GetComponent<Animator>(); wallSr = gameObject.transform.GetChild(0).GetComponent<SpriteRenderer>(); }
             // In levels mode the flash plays only while the level canvas is hidden.
-            if (cargarguardar.currentGameMode == gameModes.endless) otherAnim.SetTrigger("touch"); else if (cargarguardar.currentGameMode == gameModes.levels && !LevelsManager.levelmanager.canvasActived) otherAnim.SetTrigger("littletouch");
-            otherSr.color = playerColor;
+            if (cargarguardar.currentGameMode == gameModes.endless) wallAnim.SetTrigger("touch"); else if (cargarguardar.currentGameMode == gameModes.levels && !LevelsManager.levelmanager.canvasActived) wallAnim.SetTrigger("littletouch");
+            wallSr.color = playerColor;
         }
     }
 }
