@@ -215,7 +215,7 @@ public class Generator : MonoBehaviour
                 obj.SetActive(false);
                 obj.GetComponent<Planet>().smoothTime = Random.Range(1.5f, 5.0f);
                 // The 1.45 margin keeps the spawned object clear of both side walls.
-                obj.gameObject.transform.position = new Vector2(Random.Range(wallLeftXPos + 1.45f, wallRighXPos - 1.45f), lastWallSpawnPos);
+                obj.transform.position = new Vector2(Random.Range(wallLeftXPos + 1.45f, wallRighXPos - 1.45f), lastWallSpawnPos);
                 obj.SetActive(true);
             }
         }
@@ -259,7 +259,7 @@ public class Generator : MonoBehaviour
             }
             if (CreateMore)
             {
-                GameObject obj = Instantiate(wall) as GameObject;
+                GameObject obj = Instantiate(wall);
                 obj.SetActive(false);
                 wallPool.Add(obj);
                 return obj;
@@ -278,7 +278,7 @@ public class Generator : MonoBehaviour
             }
             if (CreateMore)
             {
-                GameObject obj = Instantiate(deadWall) as GameObject;
+                GameObject obj = Instantiate(deadWall);
                 obj.SetActive(false);
                 deadWallPool.Add(obj);
                 return obj;
@@ -322,7 +322,7 @@ public class Generator : MonoBehaviour
         // value rather than randomized as it is for pooled planets.
         if (CreateMore)
         {
-            GameObject obj = Instantiate(planet) as GameObject;
+            GameObject obj = Instantiate(planet);
             obj.SetActive(false);
             planetPool.Add(obj);
 

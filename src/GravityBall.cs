@@ -405,7 +405,7 @@ public class GravityBall : MonoBehaviour
         rotation.x = 0;
         rotation.y = 0;
 
-        playerTr.transform.localRotation = rotation;
+        playerTr.localRotation = rotation;
     }
 
 	//Calculate the current scale based on the player velocity

@@ -118,7 +118,7 @@ public class IAPScript : MonoBehaviour, IStoreListener
 
                 CargarGuardar2dot0.cargarguardar.noAds = true;
                 CargarGuardar2dot0.cargarguardar.Guardar();
-                GameObject.Find("noAds").gameObject.SetActive(false);
+                GameObject.Find("noAds").SetActive(false);
                 Debug.Log("Purchase done, No Ads is: " + CargarGuardar2dot0.cargarguardar.noAds);
 
 			}

@@ -157,14 +157,10 @@ public class MainMenu : MonoBehaviour {
 	void Start () {
 
 		#region ads
-		string gameId = null;
-
-		gameId = androidGameId;
-
 		// The menu scene can load more than once, so the ad SDK is initialised only if it has not
 		// been already.
 		if (Advertisement.isSupported && !Advertisement.isInitialized) {
-			Advertisement.Initialize (gameId, testMode);
+			Advertisement.Initialize (androidGameId, testMode);
 		}
 		#endregion
 
